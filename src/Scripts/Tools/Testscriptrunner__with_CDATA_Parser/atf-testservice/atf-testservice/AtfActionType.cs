@@ -1,0 +1,4 @@
+namespace atftestservice
+{
+    public enum ActionType { setAttribute, getAttribute, localFunction, emberFunction, none }
+}

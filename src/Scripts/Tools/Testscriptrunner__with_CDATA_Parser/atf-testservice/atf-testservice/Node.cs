@@ -1,0 +1,13 @@
+using System;
+
+namespace atftestservice
+{
+    public class Node
+    {
+        public Node()
+        {
+
+        }
+        public String path { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace atftestservice
+{
+    public interface ActionExecutor
+    {
+        TestResult executeAction();
+    }
+}

@@ -1,0 +1,11 @@
+namespace atftestservice
+{
+    public enum ActionType
+    {
+        getattribute,
+        setattribute,
+        emberfunction,
+        getnodename,
+        none
+    }
+}

@@ -1,0 +1,7 @@
+namespace atftestservice
+{
+    public interface AssertExecutor
+    {
+        TestResult executeAssert();
+    }
+}

@@ -1,0 +1,13 @@
+namespace atftestservice
+{
+    public enum AssertType
+    {
+        equals,
+        notnull,
+        isnull,
+        notequals,
+        fail,
+        pass,
+        none
+    }
+}
