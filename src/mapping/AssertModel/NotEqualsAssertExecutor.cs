@@ -49,7 +49,7 @@ namespace atftestservice
 
         private bool checkIfNotEquals(string actual, string expected)
         {
-            return !expected.ToLower().Equals(actual.ToLower()); 
+            return !String.Equals(expected, actual, StringComparison.OrdinalIgnoreCase);
         }
     }
 }

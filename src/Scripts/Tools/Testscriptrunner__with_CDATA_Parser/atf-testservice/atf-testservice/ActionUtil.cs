@@ -6,7 +6,8 @@ namespace atftestservice
     {
         public static ActionType getActionType(String typeName)
         {
-            return (ActionType)Enum.Parse(typeof(ActionType), typeName);
+            ActionType type;
+            return Enum.TryParse(typeName, out type) ? type : ActionType.none;
         }
     }
 }

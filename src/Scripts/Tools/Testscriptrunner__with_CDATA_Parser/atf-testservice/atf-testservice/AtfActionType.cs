@@ -1,4 +1,4 @@
 namespace atftestservice
 {
-    public enum ActionType { setAttribute, getAttribute, localFunction, emberFunction, none }
+    public enum AtfActionType { setAttribute, getAttribute, localFunction, emberFunction, none }
 }

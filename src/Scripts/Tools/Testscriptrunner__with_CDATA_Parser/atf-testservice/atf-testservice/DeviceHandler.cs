@@ -112,7 +112,7 @@ namespace atftestservice
                 String parameter = Helper.getChildnameFromElement(currentNode, parameterName);
                 if (parameter != null)
                 {
-                    return deviceAccess.setParameterValueByName(parameterName, newValue);
+                    return deviceAccess.setParameterValueByName(parameter, newValue);
                 }
                 throw new Exception("Parameter '" + parameterName + "' not found.");
             }

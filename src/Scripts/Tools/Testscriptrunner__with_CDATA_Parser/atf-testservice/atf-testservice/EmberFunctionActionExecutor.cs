@@ -15,8 +15,11 @@ namespace atftestservice
         {
             try
             {
-                action.assignTo.value = DeviceHandler.getInstance.callFunction(action.getName());
-                action.returnValue = action.assignTo.value;
+                action.returnValue = DeviceHandler.getInstance.callFunction(action.getName());
+                if (action.assignTo != null)
+                {
+                    action.assignTo.value = action.returnValue;
+                }
             }
             catch (Exception e)
             {

@@ -49,7 +49,7 @@ namespace atftestservice
         
         private Boolean checkIfEquals(String actual, String expected)
         {
-            return expected.ToLower().Equals(actual.ToLower());
+            return String.Equals(expected, actual, StringComparison.OrdinalIgnoreCase);
         }
 
     }
