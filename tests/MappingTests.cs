@@ -42,6 +42,8 @@ namespace atftestservice.Tests
             Assert.Equal("gain1", Helper.getChildnameFromElement(node, "GAIN"));
             Assert.Null(Helper.getChildnameFromElement(node, "gai"));
             Assert.Null(Helper.getChildnameFromElement(node, "level"));
+            node.Children.Insert(0, new ElementDTO { Identifier = "Gain" });
+            Assert.Equal("gain", Helper.getChildnameFromElement(node, "GAIN"));
         }
 
         [Fact]

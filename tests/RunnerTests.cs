@@ -67,12 +67,13 @@ namespace atftestservice.Tests
         [Fact]
         public void assertsJudgeVariablesAndActions()
         {
-            run(campaign("<variable>gain</variable><variable>empty</variable>"
+            run(campaign("<variable>gain</variable><variable>empty</variable><variable>gain2</variable>"
                 + testCase("set", "Device/audio", action("setAttribute", "gain", "<value>4</value>"), assert("notnull", action("getAttribute", "gain")))
                 + testCase("read", "Device/audio", action("getAttribute", "gain", "<assignTo>$gain</assignTo>"), assert("notequals", "<variable>$gain</variable>", "5"))
                 + testCase("equals", "Device", "", assert("equals", "<variable>$gain</variable>", "5"))
                 + testCase("isnull", "Device", "", assert("isnull", "<variable>$empty</variable>"))
                 + testCase("isnull set", "Device", "", assert("isnull", "<variable>$gain</variable>"))
+                + testCase("longer name", "Device", "", assert("isnull", "<variable>$gain2</variable>"))
                 + testCase("notnull", "Device", "", assert("notnull", "<variable>$empty</variable>"))
                 + testCase("missing parameter", "Device/audio", "", assert("equals", action("getAttribute", "volume"), "4"))
                 + testCase("pass", "Device", "", assert("pass", "<variable>$empty</variable>"))
@@ -82,8 +83,9 @@ namespace atftestservice.Tests
             Assert.Equal("Variable with name 'gain' should be 5 but was 4", outcome("equals"));
             Assert.Equal("passed", outcome("isnull"));
             Assert.Equal("Variable with name 'gain' should be NULL but was not NULL", outcome("isnull set"));
+            Assert.Equal("passed", outcome("longer name"));
             Assert.Equal("Variable with name 'empty' should not be NULL but was NULL", outcome("notnull"));
-            Assert.Equal("Return value of action 'volume' should be 4 but was ", outcome("missing parameter"));
+            Assert.Equal("Parameter 'volume' not found.", outcome("missing parameter"));
             Assert.Equal("passed", outcome("pass"));
             Assert.Equal("Failed due to Assert fail", outcome("fail"));
         }
@@ -93,11 +95,14 @@ namespace atftestservice.Tests
         {
             run(campaign(testCase("dependent", "Device", "", assert("pass", action("getNodeName", "audio")), "<dependency>fails</dependency>")
                 + testCase("fails", "Device", "", assert("fail", action("getNodeName", "audio")))
-                + testCase("missing", "Device/video", action("getAttribute", "gain"), assert("pass", action("getNodeName", "audio")))));
+                + testCase("missing", "Device/video", action("getAttribute", "gain"), assert("pass", action("getNodeName", "audio")))
+                + testCase("cycle a", "Device", "", assert("pass", action("getNodeName", "audio")), "<dependency>cycle b</dependency>")
+                + testCase("cycle b", "Device", "", assert("pass", action("getNodeName", "audio")), "<dependency>cycle a</dependency>")));
             Assert.Equal("Dependend test case did not pass", outcome("dependent"));
             Assert.Equal("Node 'video' not found.", outcome("missing"));
-            Assert.Equal(new[] { "1/3", "2/3", "3/3" }, progress);
-            Assert.Equal("1 TestCampaigns and 3 TestCases to run.\n", notifications.First());
+            Assert.Equal("Dependend test case did not pass", outcome("cycle a"));
+            Assert.Equal(new[] { "1/5", "2/5", "3/5", "4/5", "5/5" }, progress);
+            Assert.Equal("1 TestCampaigns and 5 TestCases to run.\n", notifications.First());
             Assert.Equal("ATFrameworkBuildResult:False", notifications.Last(notification => notification != ""));
         }
 

@@ -118,8 +118,10 @@ namespace atftestservice
 
         private void runAccordingDependencies(TestCampaign testCampaign)
         {
+            bool stalled = false;
             while (!allDone(testCampaign.testCases))
             {
+                int doneBefore = totalNumberOfTestCasesDone;
                 foreach(var testCase in testCampaign.testCases)
                 {
                     if (testCase.testResult != null)
@@ -132,7 +134,7 @@ namespace atftestservice
                     {
                         doRun(testCase, testCampaign.globalVars);
                     }
-                    else if(allDone(testCase.dependencies))
+                    else if(stalled || allDone(testCase.dependencies))
                     {
                         var result = new TestResult(true, "Dependend test case did not pass");
                         testCase.testResult = result;
@@ -143,6 +145,8 @@ namespace atftestservice
                     }
                     updateTestCaseProgress(++totalNumberOfTestCasesDone, testCase);
                 }
+                // a pass that ran nothing: the rest wait on each other in a cycle
+                stalled = doneBefore == totalNumberOfTestCasesDone;
             }
         }
 
@@ -220,7 +224,15 @@ namespace atftestservice
                 return;
             }
 
-            TestResult assertResult = testCase.assertExecutor.executeAssert();
+            TestResult assertResult;
+            try
+            {
+                assertResult = testCase.assertExecutor.executeAssert();
+            }
+            catch(Exception e)
+            {
+                assertResult = new TestResult(true, e.Message);
+            }
             testCase.testResult = assertResult;
 
         }

@@ -16,12 +16,17 @@ namespace atftestservice
             var expectedValue = assert.getExpectedValue();
 
 
+            TestResult actionResult;
             var stopWatch = Stopwatch.StartNew();
             do
             {
-                assert.actionExecutor.executeAction();
+                actionResult = assert.actionExecutor.executeAction();
 
             } while (!assertFunction(assert.actualAction.returnValue, expectedValue) && stopWatch.Elapsed < TimeSpan.FromSeconds(10));
+            if (actionResult.failed)
+            {
+                throw new Exception(actionResult.errorMessage);
+            }
             var result = assertFunction(assert.actualAction.returnValue, expectedValue);
 
             return result;

@@ -50,15 +50,16 @@ namespace atftestservice
 
         public static GlobalVar searchStringForGlobalVar(List<GlobalVar> globalVars, string nameString)
         {
+            GlobalVar found = null;
             foreach (GlobalVar globalVar in globalVars)
             {
-                if (nameString.Contains(TestCampaignUtil.getGlobalVarTag() + globalVar.name))
+                if (nameString.Contains(TestCampaignUtil.getGlobalVarTag() + globalVar.name) && (found == null || globalVar.name.Length > found.name.Length))
                 {
-                    return globalVar;
+                    found = globalVar;
                 }
 
             }
-            return null;
+            return found;
         }
     }
 }

@@ -23,6 +23,10 @@ namespace atftestservice
             foreach (ElementDTO tmp in elementChilren)
             {
                 String temp = tmp.Identifier.ToLower();
+                if (temp.Equals(childName.ToLower()))
+                {
+                    return temp;
+                }
                 if (temp.Contains(childName.ToLower()) && ((temp.Length - childName.Length) < 2))
                 {
                     actionName = temp;
