@@ -20,13 +20,13 @@ namespace atftestservice
             }
 
             string actionType = xmlAction.type.ToLower();
-            ActionType softActionType = ActionUtil.getActionType(actionType);
+            ActionType mappedActionType = ActionUtil.getActionType(actionType);
 
-            if(!Enum.IsDefined(typeof(ActionType), softActionType))
+            if(!Enum.IsDefined(typeof(ActionType), mappedActionType))
             {
                 throw new atfdata.MappingException("One action has no action type defined.");
             }
-            action.type = softActionType;
+            action.type = mappedActionType;
 
             if (string.IsNullOrEmpty(xmlAction.name))
             {

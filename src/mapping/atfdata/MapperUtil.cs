@@ -17,16 +17,16 @@ namespace atftestservice
                 return false;
 
             const byte MAX = 255;
-            foreach (string i in strArr)
+            foreach (string part in strArr)
             {
 
-                if (i.Length > 3)
+                if (part.Length > 3)
                     return false;
 
-                int temp;
-                if (!int.TryParse(i, out temp))
+                int number;
+                if (!int.TryParse(part, out number))
                     return false;
-                if (temp > MAX)
+                if (number > MAX)
                     return false;
 
 

@@ -67,14 +67,14 @@ namespace atftestservice
 
         public String getNodeName(String nodeName)
         {
-            String tmpResult;
+            String childName;
             ElementDTO node;
             if (connectedToDevice)
             {
-                tmpResult = Helper.getChildnameFromElement(currentNode, nodeName);
-                if (tmpResult != null)
+                childName = Helper.getChildnameFromElement(currentNode, nodeName);
+                if (childName != null)
                 {
-                    node = deviceAccess.getNodeByName(tmpResult);
+                    node = deviceAccess.getNodeByName(childName);
                 }
                 else
                 {
@@ -124,10 +124,10 @@ namespace atftestservice
             FunctionCallResult result = null;
             if (connectedToDevice)
             {
-                String actionName = Helper.getChildnameFromElement(currentNode, functionName);
-                if (actionName != null)
+                String function = Helper.getChildnameFromElement(currentNode, functionName);
+                if (function != null)
                 {
-                    result = deviceAccess.callEmberFunctionByName(actionName);
+                    result = deviceAccess.callEmberFunctionByName(function);
                 }
                 else
                 {

@@ -18,21 +18,21 @@ namespace atftestservice
         public static String getChildnameFromElement(ElementDTO element, String childName)
         {
             
-            String actionName = null;
-            List<ElementDTO> elementChilren = element.Children;
-            foreach (ElementDTO tmp in elementChilren)
+            String matchingChildName = null;
+            List<ElementDTO> elementChildren = element.Children;
+            foreach (ElementDTO child in elementChildren)
             {
-                String temp = tmp.Identifier.ToLower();
-                if (temp.Equals(childName.ToLower()))
+                String identifier = child.Identifier.ToLower();
+                if (identifier.Equals(childName.ToLower()))
                 {
-                    return temp;
+                    return identifier;
                 }
-                if (temp.Contains(childName.ToLower()) && ((temp.Length - childName.Length) < 2))
+                if (identifier.Contains(childName.ToLower()) && ((identifier.Length - childName.Length) < 2))
                 {
-                    actionName = temp;
+                    matchingChildName = identifier;
                 }
             }
-            return actionName;
+            return matchingChildName;
         }
 
         public static String getValueOfGlobalVar(String globalVarName, List<GlobalVar> globalVars)
