@@ -136,8 +136,7 @@ namespace atftestservice
                     }
                     else if(stalled || allDone(testCase.dependencies))
                     {
-                        var result = new TestResult(true, "Dependend test case did not pass");
-                        testCase.testResult = result;
+                        testCase.testResult = new TestResult(true, "Dependend test case did not pass");
                     }
                     else
                     {
@@ -183,8 +182,7 @@ namespace atftestservice
                 DeviceHandler.getInstance.connect(testCase.device.ipAddress, testCase.device.port);
             } catch(Exception e)
             {
-                TestResult testResult = new TestResult(true, e.Message);
-                testCase.testResult = testResult;
+                testCase.testResult = new TestResult(true, e.Message);
                 return;
             }
 
@@ -205,8 +203,7 @@ namespace atftestservice
                 }
                 catch(Exception e)
                 {
-                    TestResult testResult = new TestResult(true, e.Message);
-                    testCase.testResult = testResult;
+                    testCase.testResult = new TestResult(true, e.Message);
                     return;
                 }
 
@@ -219,8 +216,7 @@ namespace atftestservice
             }
             catch(Exception e)
             {
-                TestResult testResult = new TestResult(true, e.Message);
-                testCase.testResult = testResult;
+                testCase.testResult = new TestResult(true, e.Message);
                 return;
             }
 
@@ -241,7 +237,7 @@ namespace atftestservice
         {
             string xmlContent = fh.readXmlDocument(filePath);
             var xmlTestCampaign = mapper.deserializeTestCampaign(xmlContent);
-            TestCampaign testCampaign = new TestCampaign();
+            TestCampaign testCampaign;
             try
             {
                 testCampaign = lm.mapCampaign(xmlTestCampaign);

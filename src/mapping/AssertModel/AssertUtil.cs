@@ -27,15 +27,12 @@ namespace atftestservice
             {
                 throw new Exception(actionResult.errorMessage);
             }
-            var result = assertFunction(assert.actualAction.returnValue, expectedValue);
-
-            return result;
+            return assertFunction(assert.actualAction.returnValue, expectedValue);
         }
 
         public static bool handleVar(Func<string, string, bool> assertFunction, ref AtfAssert assert)
         {
-            var result = assertFunction(assert.getActualValue(), assert.getExpectedValue());
-            return result;
+            return assertFunction(assert.getActualValue(), assert.getExpectedValue());
 
         }
 

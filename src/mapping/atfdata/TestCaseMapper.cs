@@ -59,8 +59,7 @@ namespace atftestservice
                     testCase.node = node;
                 }
 
-                AtfAction action = new AtfAction();
-                action = actionMapper.mapAction(xmlTestCase.action, globalVars, testCase.name);
+                AtfAction action = actionMapper.mapAction(xmlTestCase.action, globalVars, testCase.name);
                 testCase.action = action;
                 if (action != null)
                 {

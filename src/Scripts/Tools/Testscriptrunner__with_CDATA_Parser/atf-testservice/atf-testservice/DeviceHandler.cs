@@ -22,8 +22,7 @@ namespace atftestservice
 
         public bool checkIfDeviceAvailable(String ip, int port)
         {
-            bool result = false;
-            result = deviceAccess.connectToDevice(ip, port);
+            bool result = deviceAccess.connectToDevice(ip, port);
 
             if(result){
                 deviceAccess.disconnectFromDevice();
