@@ -220,16 +220,14 @@ namespace atftestservice
                 return;
             }
 
-            TestResult assertResult;
             try
             {
-                assertResult = testCase.assertExecutor.executeAssert();
+                testCase.testResult = testCase.assertExecutor.executeAssert();
             }
             catch(Exception e)
             {
-                assertResult = new TestResult(true, e.Message);
+                testCase.testResult = new TestResult(true, e.Message);
             }
-            testCase.testResult = assertResult;
 
         }
 
